@@ -50,7 +50,7 @@ namespace ByteHacker {
             System.Media.SoundPlayer Audio = new System.Media.SoundPlayer();
             Random r = new Random();
 
-            string[] files = Directory.GetFiles(Environment.CurrentDirectory + "\\Bin\\Sounds\\Gameplay\\", "*.wav");
+            string[] files = Directory.GetFiles(Environment.CurrentDirectory + "/Bin/Sounds/Gameplay/", "*.wav");
             try {
                 // If the folder holds no .wav files, r.Next(0, 0) returns 0 and files[0] throws,
                 // so an empty folder ends up in the catch.
@@ -100,9 +100,9 @@ namespace ByteHacker {
             // its shape instead of each line being centered on its own.
             var longestLineLength = lines.Max(line => line.Length);
             // Integer division: a window 120 wide and a longest line of 28 give (120 - 28) / 2 =
-            // 46 spaces. If the text is wider than the window the count is negative, and the
-            // string constructor throws ArgumentOutOfRangeException.
-            var leadingSpaces = new string(' ', ((Console.WindowWidth - longestLineLength) / 2));
+            // 46 spaces. If the text is wider than the window the count would be negative, and
+            // the text then gets no indent.
+            var leadingSpaces = new string(' ', Math.Max(0, (Console.WindowWidth - longestLineLength) / 2));
             return string.Join(Environment.NewLine, lines.Select(line => leadingSpaces + line));
         }
         public static void CreateMessage(string name, string text) {
@@ -167,7 +167,7 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             var bootSound = new System.Media.SoundPlayer();
             // Play is asynchronous, so the boot sound runs under the logo and status lines until
             // Stop is called just before the branch below.
-            bootSound.SoundLocation = Environment.CurrentDirectory + "\\Bin\\Sounds\\Boot.wav";
+            bootSound.SoundLocation = Environment.CurrentDirectory + "/Bin/Sounds/Boot.wav";
             bootSound.Play();
             Thread.Sleep(750);
             Console.ForegroundColor = ConsoleColor.Magenta;

@@ -1,0 +1,7 @@
+namespace ByteHacker {
+    class Program {
+        static void Main(string[] args) {
+            Game.Boot();
+        }
+    }
+}
