@@ -159,9 +159,9 @@ namespace ByteHacker
                         Properties.Settings.Default.CurrentDirectory = Environment.CurrentDirectory + "/Bin/Users/" + Game.IP;
                     }
                 }
-                else if (Directory.Exists(currentDirectory + "/" + args[1]))
+                else if (Directory.Exists(findPath(currentDirectory, args[1])))
                 {
-                    Properties.Settings.Default.CurrentDirectory = currentDirectory + "/" + args[1];
+                    Properties.Settings.Default.CurrentDirectory = findPath(currentDirectory, args[1]);
                 }
                 else
                 {
@@ -197,7 +197,7 @@ namespace ByteHacker
                     return;
                 }
 
-                if (File.Exists(currentDirectory + "/" + args[1]))
+                if (File.Exists(findPath(currentDirectory, args[1])))
                 {
                     string startPath = Game.IP;
                     string endPath = "";
@@ -207,13 +207,13 @@ namespace ByteHacker
                     try
                     {
                         endPath = args[2].Substring(args[2].IndexOf(startPath) + startPath.Length);
-                        move = Environment.CurrentDirectory + "/Bin/Users/" + Game.IP + endPath;
+                        move = findPath(Environment.CurrentDirectory + "/Bin/Users/" + Game.IP, endPath);
                     }
                     catch (Exception) { }
 
                     if (Directory.Exists(move))
                     {
-                        try { File.Move(currentDirectory + "/" + args[1], move + "/" + args[1]); }
+                        try { File.Move(findPath(currentDirectory, args[1]), move + "/" + args[1]); }
                         catch (Exception) { Console.WriteLine("Cannot Move That File."); }
                     }
                     else
@@ -237,9 +237,9 @@ namespace ByteHacker
                     return;
                 }
 
-                if (File.Exists(currentDirectory + "/" + args[1]))
+                if (File.Exists(findPath(currentDirectory, args[1])))
                 {
-                    try { File.Delete(currentDirectory + "/" + args[1]); }
+                    try { File.Delete(findPath(currentDirectory, args[1])); }
                     catch (Exception) { Console.WriteLine("Failed To Delete File."); }
                 }
                 else if (args[1] == "*")
@@ -279,7 +279,7 @@ namespace ByteHacker
                     return;
                 }
 
-                try { File.Create(currentDirectory + "/" + args[1]).Dispose(); }
+                try { File.Create(findPath(currentDirectory, args[1])).Dispose(); }
                 catch (Exception) { Console.WriteLine("Failed To Create File: " + args[1]); }
             }
             else if (command.Contains("read "))
@@ -293,14 +293,14 @@ namespace ByteHacker
                     return;
                 }
 
-                if (File.Exists(currentDirectory + "/" + args[1]))
+                if (File.Exists(findPath(currentDirectory, args[1])))
                 {
                     Console.ForegroundColor = ConsoleColor.White;
-                    using (File.OpenRead(currentDirectory + "/" + args[1]))
+                    using (File.OpenRead(findPath(currentDirectory, args[1])))
                     {
                         try
                         {
-                            string text = File.ReadAllText(currentDirectory + "/" + args[1]);
+                            string text = File.ReadAllText(findPath(currentDirectory, args[1]));
                             if (text == null || text == "")
                             {
                                 Console.WriteLine("Empty File");
@@ -425,13 +425,13 @@ namespace ByteHacker
 
                 string fileName = args[1] + ".txt";
 
-                if (File.Exists(Environment.CurrentDirectory + "/Bin/Messages/" + fileName))
+                if (File.Exists(findPath(Environment.CurrentDirectory + "/Bin/Messages", fileName)))
                 {
-                    string text = File.ReadAllText(Environment.CurrentDirectory + "/Bin/Messages/" + fileName);
+                    string text = File.ReadAllText(findPath(Environment.CurrentDirectory + "/Bin/Messages", fileName));
 
                     Console.WriteLine(text);
 
-                    File.WriteAllText(Environment.CurrentDirectory + "/Bin/Messages/Read/" + args[1] + ".txt", "true");
+                    File.WriteAllText(findPath(Environment.CurrentDirectory + "/Bin/Messages/Read", fileName), "true");
                 }
                 else
                 {
@@ -520,6 +520,20 @@ namespace ByteHacker
             if (splitValues.Length != 4) return false;
 
             return splitValues.All(r => byte.TryParse(r, out tempForParsing));
+        }
+
+        // Typed names are lower-cased, but the game's files keep their capitals: as on Windows, each
+        // part of the path takes the name of the existing folder or file that differs only in case.
+        internal static string findPath(string directory, string name)
+        {
+            foreach (string part in name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string path = directory + "/" + part;
+                if (!File.Exists(path) && !Directory.Exists(path) && Directory.Exists(directory))
+                    path = Directory.GetFileSystemEntries(directory).FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) ?? path;
+                directory = path;
+            }
+            return directory;
         }
     }
 }
