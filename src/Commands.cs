@@ -24,7 +24,7 @@ namespace ByteHacker
                 Console.Clear();
                 Console.WriteLine("Rebooting...");
                 Thread.Sleep(850);
-                System.Diagnostics.Process.Start(Environment.CurrentDirectory + "/ByteHacker.exe");
+                System.Diagnostics.Process.Start(Environment.CurrentDirectory + "/ByteHacker.exe").WaitForExit();
                 Environment.Exit(0);
             }
             else if (command == "clear" || command == "cls")
