@@ -55,10 +55,10 @@ namespace ByteHacker
                 string[] args = command.Split(' ');
 
                 Console.ForegroundColor = ConsoleColor.White;
-                Console.WriteLine(args[1]);
+                Console.WriteLine(string.Join(" ", args.Skip(1)));
                 Console.ForegroundColor = ConsoleColor.Green;
             }
-            else if (command.Contains("myip"))
+            else if (command == "myip" || command.StartsWith("myip "))
             {
                 string ip = Properties.Settings.Default.IP;
                 string[] args = command.Split(' ');
@@ -524,8 +524,10 @@ namespace ByteHacker
 
         // Typed names are lower-cased, but the game's files keep their capitals: as on Windows, each
         // part of the path takes the name of the existing folder or file that differs only in case.
+        // A ".." may climb, but not out of the folder it starts in or the machine it is on.
         internal static string findPath(string directory, string name)
         {
+            string start = Path.GetFullPath(directory + "/");
             foreach (string part in name.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 string path = directory + "/" + part;
@@ -533,7 +535,8 @@ namespace ByteHacker
                     path = Directory.GetFileSystemEntries(directory).FirstOrDefault(e => string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase)) ?? path;
                 directory = path;
             }
-            return directory;
+            string full = Path.GetFullPath(directory + "/");
+            return full.StartsWith(start) || full.StartsWith(Path.GetFullPath(Environment.CurrentDirectory + "/Bin/Users/" + Game.IP + "/")) ? directory : null;
         }
     }
 }

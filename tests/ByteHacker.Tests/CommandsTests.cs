@@ -57,6 +57,8 @@ namespace ByteHacker.Tests {
             Run("cd ..");
             Assert.Equal(root, Path.GetFullPath(Properties.Settings.Default.CurrentDirectory));
             Assert.Equal("Directory Not Found.\n", Run("cd nowhere"));
+            Assert.Equal("Directory Not Found.\n", Run("cd ../.."));
+            Assert.Equal(root, Path.GetFullPath(Properties.Settings.Default.CurrentDirectory));
         }
 
         [Fact]
