@@ -26,11 +26,10 @@ namespace ByteHacker {
         // Methods ---------
 
         static void ShowSpinner(int num) {
-            // The counter i rises with x, and i % 4 picks one of four glyphs, so the frames cycle
-            // / - \ | and repeat every four steps.
-            int i = 0;
+            // x % 4 picks one of four glyphs, so the frames cycle / - \ | and repeat every four
+            // steps.
             for (var x = 0; x < num; x++) {
-                switch (i % 4) {
+                switch (x % 4) {
                     case 0: Console.Write("/"); break;
                     case 1: Console.Write("-"); break;
                     case 2: Console.Write("\\"); break;
@@ -40,7 +39,6 @@ namespace ByteHacker {
                 // the spinner turns in place. Boot asks for 50 frames at 100 ms each, which is
                 // about five seconds.
                 Console.SetCursorPosition(Console.CursorLeft - 1, Console.CursorTop);
-                i++;
                 Thread.Sleep(100);
             }
         }
