@@ -171,9 +171,7 @@ namespace ByteHacker
             else if (command == "pwd")
             {
                 string currentDirectory = Properties.Settings.Default.CurrentDirectory;
-                string startPath = Game.IP;
-
-                string pwd = currentDirectory.Substring(currentDirectory.IndexOf(startPath) + startPath.Length);
+                string pwd = currentDirectory.Substring(currentDirectory.IndexOf(Game.IP) + Game.IP.Length);
 
                 Console.ForegroundColor = ConsoleColor.White;
                 if (pwd == null || pwd == "")
@@ -199,14 +197,13 @@ namespace ByteHacker
 
                 if (File.Exists(findPath(currentDirectory, args[1])))
                 {
-                    string startPath = Game.IP;
                     string endPath = "";
                     string move = "";
 
 
                     try
                     {
-                        endPath = args[2].Substring(args[2].IndexOf(startPath) + startPath.Length);
+                        endPath = args[2].Substring(args[2].IndexOf(Game.IP) + Game.IP.Length);
                         move = findPath(Environment.CurrentDirectory + "/Bin/Users/" + Game.IP, endPath);
                     }
                     catch (Exception) { }

@@ -52,8 +52,7 @@ namespace ByteHacker {
             try {
                 // If the folder holds no .wav files, r.Next(0, 0) returns 0 and files[0] throws,
                 // so an empty folder ends up in the catch.
-                string file1 = files[r.Next(0, files.Length)];
-                Audio.SoundLocation = file1;
+                Audio.SoundLocation = files[r.Next(0, files.Length)];
                 Audio.PlayLooping();
             } catch(Exception) {
                 // On any failure it prints a notice, waits two seconds and calls itself again.
@@ -171,17 +170,15 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Console.ForegroundColor = ConsoleColor.Magenta;
             // The many blank lines at the top of the logo string push it down the screen.
             // CenterText then indents every line by the same amount.
-            string printLogo = CenterText(logo);
-            Console.WriteLine(printLogo);
+            Console.WriteLine(CenterText(logo));
             Console.WriteLine();
             Console.WriteLine();
             Console.WriteLine();
             Console.WriteLine();
             Console.ForegroundColor = ConsoleColor.Cyan;
-            string printBoot = CenterText("Initializing Boot Sequence ");
             // Written without a newline, so the spinner draws just after the trailing space of the
             // centered text.
-            Console.Write(printBoot);
+            Console.Write(CenterText("Initializing Boot Sequence "));
             ShowSpinner(50);
             // Clearing after the spinner removes the logo before the status list begins.
             Console.Clear();
@@ -333,8 +330,7 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             int unreadMessages = 0;
             DirectoryInfo deslocation = new DirectoryInfo(Environment.CurrentDirectory + "/Bin/Messages/Read/");
             foreach (var fileInfo in deslocation.GetFiles()) {
-                string s = File.ReadAllText(fileInfo.FullName);
-                if (s == "false")
+                if (File.ReadAllText(fileInfo.FullName) == "false")
                     unreadMessages++;
             }
 
