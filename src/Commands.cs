@@ -198,19 +198,19 @@ namespace ByteHacker
                 if (File.Exists(findPath(currentDirectory, args[1])))
                 {
                     string endPath = "";
-                    string move = "";
+                    string target = "";
 
 
                     try
                     {
                         endPath = args[2].Substring(args[2].IndexOf(Game.IP) + Game.IP.Length);
-                        move = findPath(Environment.CurrentDirectory + "/Bin/Users/" + Game.IP, endPath);
+                        target = findPath(Environment.CurrentDirectory + "/Bin/Users/" + Game.IP, endPath);
                     }
                     catch (Exception) { }
 
-                    if (Directory.Exists(move))
+                    if (Directory.Exists(target))
                     {
-                        try { File.Move(findPath(currentDirectory, args[1]), move + "/" + args[1]); }
+                        try { File.Move(findPath(currentDirectory, args[1]), target + "/" + args[1]); }
                         catch (Exception) { Console.WriteLine("Cannot Move That File."); }
                     }
                     else
@@ -385,18 +385,18 @@ namespace ByteHacker
 
                 foreach (FileInfo file in directory.GetFiles())
                 {
-                    string text = file.Name;
-                    text = text.Remove(text.IndexOf('.'));
+                    string name = file.Name;
+                    name = name.Remove(name.IndexOf('.'));
 
-                    string isRead = File.ReadAllText(Environment.CurrentDirectory + "/Bin/Messages/Read/" + text + ".txt");
+                    string isRead = File.ReadAllText(Environment.CurrentDirectory + "/Bin/Messages/Read/" + name + ".txt");
 
                     if (isRead == "false")
                     {
-                        notRead.Add(text);
+                        notRead.Add(name);
                     }
                     else
                     {
-                        read.Add(text);
+                        read.Add(name);
                     }
                 }
 

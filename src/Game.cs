@@ -106,17 +106,17 @@ namespace ByteHacker {
             // Does nothing when the message file already exists. Calling it on every start
             // therefore never resets the read flag of a message the player has already opened.
             if (!File.Exists(Environment.CurrentDirectory + "/Bin/Messages/" + name + ".txt")) {
-                string messageDir = Environment.CurrentDirectory + "/Bin/Messages/" + name + ".txt";
-                string readDir = Environment.CurrentDirectory + "/Bin/Messages/Read/" + name + ".txt";
+                string messageFile = Environment.CurrentDirectory + "/Bin/Messages/" + name + ".txt";
+                string readFile = Environment.CurrentDirectory + "/Bin/Messages/Read/" + name + ".txt";
 
                 // The message body goes in Bin/Messages. File.CreateText does not create folders,
                 // so both Messages and Messages/Read must already exist.
-                using (StreamWriter sw = File.CreateText(messageDir))
+                using (StreamWriter sw = File.CreateText(messageFile))
                     sw.Write(text);
 
                 // The matching flag file holds exactly "false". StartGame counts such files to
                 // report unread messages.
-                using (StreamWriter sw = File.CreateText(readDir))
+                using (StreamWriter sw = File.CreateText(readFile))
                     sw.Write("false");
             }
         }
@@ -328,8 +328,8 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             // text, a trailing newline included, counts as read. Two fresh messages print "2 New
             // Messages."
             int unreadMessages = 0;
-            DirectoryInfo deslocation = new DirectoryInfo(Environment.CurrentDirectory + "/Bin/Messages/Read/");
-            foreach (var fileInfo in deslocation.GetFiles()) {
+            DirectoryInfo readFolder = new DirectoryInfo(Environment.CurrentDirectory + "/Bin/Messages/Read/");
+            foreach (var fileInfo in readFolder.GetFiles()) {
                 if (File.ReadAllText(fileInfo.FullName) == "false")
                     unreadMessages++;
             }
