@@ -455,9 +455,9 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
                 Console.Write("> ");
                 // ToLower lets inputs such as "LS" or "Cd Bin" match. Extra or missing spaces
                 // still fail the comparison.
-                var a = Console.ReadLine().ToLower();
-                if (a == "ls") {
-                    Commands.Execute(a);
+                var input = Console.ReadLine().ToLower();
+                if (input == "ls") {
+                    Commands.Execute(input);
                     break;
                 }
             }
@@ -468,9 +468,9 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Write("You won't always want to be in this directory, and that's what the 'cd' command is for. You'll be able to navigate between different Directories to move around your file system. Try switching to the Bin Directory. ('cd bin')");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
-                if (a == "cd bin") {
-                    Commands.Execute(a);
+                var input = Console.ReadLine().ToLower();
+                if (input == "cd bin") {
+                    Commands.Execute(input);
                     break;
                 }
             }
@@ -478,9 +478,9 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Write("Now you'll also want to know how to go up a Directory. You can do this by typing 'cd ..'. Go back to the root Directory.");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
-                if (a == "cd ..") {
-                    Commands.Execute(a);
+                var input = Console.ReadLine().ToLower();
+                if (input == "cd ..") {
+                    Commands.Execute(input);
                     break;
                 }
             }
@@ -488,9 +488,9 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Write("Moving Directories frequently can be Confusing. You can forget where you are. Fortunately, there is a 'pwd' command which prints out your current working directory. Check which directory you are in now.");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
-                if (a == "pwd") {
-                    Commands.Execute(a);
+                var input = Console.ReadLine().ToLower();
+                if (input == "pwd") {
+                    Commands.Execute(input);
                     break;
                 }
             }
@@ -498,10 +498,10 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Write("Sometimes you will encounter a text file that you will want to read. This is achieved using the 'read [FILENAME]' command. Navigate to your System Directory and read the URGENT-READ-ME message.");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
+                var input = Console.ReadLine().ToLower();
                 // Only this exact lower-cased filename is accepted at this step.
-                if (a == "read urgent-read-me.txt") {
-                    Commands.Execute(a);
+                if (input == "read urgent-read-me.txt") {
+                    Commands.Execute(input);
                     break;
                 }
             }
@@ -509,18 +509,18 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Write("Great! There can be times where you want to create a file to store some information, you can do this by typing 'create [FILENAME]'. Create 'First_Text.txt'.");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
-                if (a == "create first_text.txt") {
-                    Commands.Execute(a);
+                var input = Console.ReadLine().ToLower();
+                if (input == "create first_text.txt") {
+                    Commands.Execute(input);
                     break;
                 }
             }
             Write("Now verify that the file has been made.");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
-                if (a == "ls") {
-                    Commands.Execute(a);
+                var input = Console.ReadLine().ToLower();
+                if (input == "ls") {
+                    Commands.Execute(input);
                     break;
                 }
             }
@@ -529,9 +529,9 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Write("Type 'move [FILENAME] " + IP + "/Documents' to move your file to the documents folder. (Moving files require the full path.)");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
-                if (a == "move first_text.txt " + IP + "/documents") {
-                    Commands.Execute(a);
+                var input = Console.ReadLine().ToLower();
+                if (input == "move first_text.txt " + IP + "/documents") {
+                    Commands.Execute(input);
                     break;
                 }
             }
@@ -540,20 +540,20 @@ _|_|_|      _|_|_|      _|_|    _|_|_|  _|    _|    _|_|_|    _|_|_|  _|    _|  
             Write("Navigate to Documents, and delete First_Text.txt to complete the tutorial.");
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
+                var input = Console.ReadLine().ToLower();
                 // Two separate loops: the player must first change into documents, and only then
                 // is the delete step checked.
-                if (a == "cd documents") {
-                    Commands.Execute(a);
+                if (input == "cd documents") {
+                    Commands.Execute(input);
                     break;
                 }
             }
             while (true) {
                 Console.Write("> ");
-                var a = Console.ReadLine().ToLower();
+                var input = Console.ReadLine().ToLower();
                 // Either the named delete or the wildcard form ends the last step.
-                if (a == "rm first_text.txt" || a == "rm *") {
-                    Commands.Execute(a);
+                if (input == "rm first_text.txt" || input == "rm *") {
+                    Commands.Execute(input);
                     break;
                 }
             }
